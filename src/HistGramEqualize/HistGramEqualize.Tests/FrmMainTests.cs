@@ -6,6 +6,7 @@ namespace HistGramEqualize.Tests
     using System.Drawing;
     using System.Drawing.Imaging;
     using System.IO;
+    using System.Reflection;
     using System.Windows.Forms;
     using Xunit;
 
@@ -18,6 +19,19 @@ namespace HistGramEqualize.Tests
             var form = new FrmMain();
             form.Show();
             return form;
+        }
+
+        // 对话框为模态: 由计时器在对话框打开后作答
+        private static Timer AnswerDialog(Action<Form> answer)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                timer.Stop();
+                answer(Application.OpenForms[1]);
+            };
+            timer.Start();
+            return timer;
         }
 
         // 启动时图片框显示24位RGB格式的初始图像
@@ -56,20 +70,29 @@ namespace HistGramEqualize.Tests
             }
         }
 
-        // 非24位RGB格式的图像被拒绝, 像素保持不变
+        // 非24位RGB格式的图像被拒绝: 提示用户, 程序不崩溃, 像素保持不变
         [Fact]
         public void EqualizeRefusesOtherPixelFormats()
         {
             using (var form = ShowForm())
             using (var bmp = new Bitmap(1, 1, PixelFormat.Format32bppArgb))
             {
-                var color = Color.FromArgb(128, 10, 20, 30);
+                var color = Color.FromArgb(10, 20, 30);
                 bmp.SetPixel(0, 0, color);
                 ((PictureBox)form.Controls["Pic"]).Image = bmp;
 
-                var ex = Assert.Throws<Exception>(() => ((Button)form.Controls["CmdHistEqualize"]).PerformClick());
+                string shown = null;
+                using (AnswerDialog(dialog =>
+                {
+                    // Mono 的消息框窗体把文字存放在 msgbox_text 中
+                    shown = (string)dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+                    dialog.AcceptButton.PerformClick();
+                }))
+                {
+                    ((Button)form.Controls["CmdHistEqualize"]).PerformClick();
+                }
 
-                Assert.Equal("不支持的图像格式.", ex.Message);
+                Assert.Equal("不支持的图像格式.", shown);
                 Assert.Equal(color, bmp.GetPixel(0, 0));
             }
         }
@@ -85,19 +108,16 @@ namespace HistGramEqualize.Tests
                 bmp.Save(path, ImageFormat.Bmp);
             }
             using (var form = ShowForm())
-            using (var timer = new Timer { Interval = 200 })
             {
-                // 对话框为模态: 由计时器在对话框中填入路径并确认
-                timer.Tick += (s, e) =>
+                // 在打开文件对话框中填入路径并确认
+                using (AnswerDialog(dialog =>
                 {
-                    timer.Stop();
-                    Form dialog = Application.OpenForms[1];
                     dialog.ActiveControl.Text = path;
                     dialog.AcceptButton.PerformClick();
-                };
-                timer.Start();
-
-                ((Button)form.Controls["CmdLoad"]).PerformClick();
+                }))
+                {
+                    ((Button)form.Controls["CmdLoad"]).PerformClick();
+                }
 
                 var image = (Bitmap)((PictureBox)form.Controls["Pic"]).Image;
                 Assert.Equal(new Size(3, 2), image.Size);

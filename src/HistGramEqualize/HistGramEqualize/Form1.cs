@@ -160,7 +160,9 @@ namespace HistGramEqualize
             // 判断图像的像素格式是否为24位RGB格式
             if (bmp.PixelFormat != PixelFormat.Format24bppRgb)
             {
-                throw new Exception("不支持的图像格式.");
+                // 提示用户不支持该图像格式, 不做处理
+                MessageBox.Show("不支持的图像格式.");
+                return;
             }
             // 锁定位图的位图数据以进行读写操作
             bd = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height),
